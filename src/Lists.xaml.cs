@@ -69,6 +69,8 @@ namespace ShoppingList
                     // After deletion the list with the earliest Date becomes current; First is
                     // safe here because at least one list is left.
                     App.ViewModel.CurrentList = App.ViewModel.Lists.OrderBy(l => l.Date).First();
+                    // The earliest list may sit at the deleted list's index, where the setter doesn't notify.
+                    App.ViewModel.OnPropertyChanged("CurrentList");
                 }
             }
         }

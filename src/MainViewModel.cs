@@ -175,6 +175,8 @@ namespace ShoppingList
             // Goes through the CurrentList setter so the Selected flags are updated; an
             // out-of-range saved index throws here.
             this.CurrentList = this.Lists[mainModel.CurrentListIndex];
+            // The setter notifies only when the index changes, but the list at that index is new.
+            this.OnPropertyChanged("CurrentList");
         }
 
         public void LoadSampleData()
