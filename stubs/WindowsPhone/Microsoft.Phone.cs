@@ -51,11 +51,7 @@ namespace Microsoft.Phone.Controls
             }
         }
 
-        public object SelectedItem
-        {
-            get => Items.ElementAtOrDefault(selectedIndex);
-            set => SelectedIndex = Items.IndexOf((PivotItem)value);
-        }
+        public object SelectedItem => Items.ElementAtOrDefault(selectedIndex);
 
         internal override IEnumerable<FrameworkElement> LogicalChildren => Items;
     }
@@ -190,8 +186,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public enum MessageBoxIcon
     {
-        None,
-        Error,
         Warning,
         Alert
     }

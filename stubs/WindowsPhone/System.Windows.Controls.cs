@@ -234,8 +234,6 @@ namespace System.Windows.Input
     /// <summary>The keys that the phone's keyboards send; the number keyboard sends NumPad0 to NumPad9.</summary>
     public enum Key
     {
-        None = 0,
-        Back = 1,
         Enter = 3,
         Space = 9,
         A = 30, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,

@@ -149,8 +149,7 @@ namespace System.Windows
 
     public enum MessageBoxButton
     {
-        OK,
-        OKCancel
+        OK
     }
 
     public enum MessageBoxResult
