@@ -65,9 +65,9 @@ namespace ShoppingList
             }
             else
             {
-                // Only numpad digits are let through; every other key is marked handled and
-                // blocked.
-                e.Handled = ((e.Key < Key.NumPad0) || (e.Key > Key.NumPad9));
+                // Only numpad digits and Back are let through; every other key is marked handled
+                // and blocked.
+                e.Handled = e.Key != Key.Back && ((e.Key < Key.NumPad0) || (e.Key > Key.NumPad9));
             }
         }
         private void btn_Add_Click(object sender, RoutedEventArgs e)
@@ -116,7 +116,7 @@ namespace ShoppingList
             } else HandleInvalidChars(sender, e);
         }
 
-        private void txb_Price_KeyUp(object sender, KeyEventArgs e)
+        private void txb_Price_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Space)
             {

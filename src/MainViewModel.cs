@@ -82,6 +82,9 @@ namespace ShoppingList
                 // from the NewListName format and the current time.
                 if (Lists.Count == 0)
                     Lists.Add(new ListViewModel(string.Format(Resources.NewListName, DateTime.Now.ToString())));
+                // After a removal the index may be past the end; the last list is current then.
+                if (_currentListIndex >= Lists.Count)
+                    _currentListIndex = Lists.Count - 1;
 
                 return Lists[_currentListIndex];
             }
@@ -151,6 +154,11 @@ namespace ShoppingList
                         }
                         catch (Exception)
                         {
+                            // The next save overwrites the file with the sample lists, so the
+                            // unreadable one is kept aside.
+                            stream.Position = 0;
+                            using (var copy = this.UserStorage.OpenFile(MainViewModel.ShoppingList + ".bak", FileMode.Create))
+                                stream.CopyTo(copy);
                             MessageBox.Show(Resources.WelcomeMessage, Resources.Welcome, MessageBoxButton.OK);
                             this.LoadSampleData();
                             this.IsDataLoaded = true;
@@ -172,9 +180,9 @@ namespace ShoppingList
             // Clearing first notifies views bound to the old collection before Lists is replaced.
             this.Lists.Clear();
             this.Lists = mainModel.Lists;
-            // Goes through the CurrentList setter so the Selected flags are updated; an
-            // out-of-range saved index throws here.
-            this.CurrentList = this.Lists[mainModel.CurrentListIndex];
+            // Goes through the CurrentList setter so the Selected flags are updated; a saved
+            // index past the end picks the last list.
+            this.CurrentList = this.Lists[Math.Min(mainModel.CurrentListIndex, this.Lists.Count - 1)];
             // The setter notifies only when the index changes, but the list at that index is new.
             this.OnPropertyChanged("CurrentList");
         }

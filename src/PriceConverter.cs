@@ -14,8 +14,8 @@ namespace ShoppingList
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Text that is not a number throws a FormatException here.
-            return System.Convert.ToDecimal(value);
+            // Text that is not a number, or none, gives UnsetValue: the binding leaves the value as it was.
+            return decimal.TryParse(System.Convert.ToString(value), out var result) ? (object)result : DependencyProperty.UnsetValue;
         }
     }
 }

@@ -123,7 +123,7 @@ namespace System.Windows.Controls
 
         public void SelectAll() => Select(0, text.Length);
 
-        /// <summary>KeyDown, the character unless a handler set Handled, then KeyUp.</summary>
+        /// <summary>KeyDown, the character (or Back's deletion) unless a handler set Handled, then KeyUp.</summary>
         internal void Press(Key key, int platformKeyCode, char? character)
         {
             var down = new KeyEventArgs { Key = key, PlatformKeyCode = platformKeyCode };
@@ -133,6 +133,12 @@ namespace System.Windows.Controls
                 var caret = SelectionStart + 1;
                 Text = text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, character.ToString());
                 Select(caret, 0);
+            }
+            else if (!down.Handled && key == Key.Back && SelectionStart + SelectionLength > 0)
+            {
+                var start = SelectionLength > 0 ? SelectionStart : SelectionStart - 1;
+                Text = text.Remove(start, SelectionStart + SelectionLength - start);
+                Select(start, 0);
             }
 
             KeyUp?.Invoke(this, new KeyEventArgs { Key = key, PlatformKeyCode = platformKeyCode });
@@ -234,6 +240,7 @@ namespace System.Windows.Input
     /// <summary>The keys that the phone's keyboards send; the number keyboard sends NumPad0 to NumPad9.</summary>
     public enum Key
     {
+        Back = 1,
         Enter = 3,
         Space = 9,
         A = 30, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,

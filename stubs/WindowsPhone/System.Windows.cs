@@ -45,6 +45,12 @@ namespace System.Windows
         }
     }
 
+    public class DependencyProperty
+    {
+        /// <summary>What a converter returns when it has no value to give.</summary>
+        public static readonly object UnsetValue = new object();
+    }
+
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
     public class RoutedEventArgs : EventArgs

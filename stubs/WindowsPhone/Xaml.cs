@@ -223,11 +223,14 @@ namespace System.Windows
         {
             if (updatingTarget || binding.Mode != BindingMode.TwoWay || sourceProperty == null)
                 return;
+            // As on the phone, an exception that the converter throws isn't caught; UnsetValue leaves the source alone.
+            var value = Property.GetValue(target);
+            if (binding.Converter != null)
+                value = binding.Converter.ConvertBack(value, sourceProperty.PropertyType, null, CultureInfo.CurrentCulture);
+            if (value == DependencyProperty.UnsetValue)
+                return;
             try
             {
-                var value = Property.GetValue(target);
-                if (binding.Converter != null)
-                    value = binding.Converter.ConvertBack(value, sourceProperty.PropertyType, null, CultureInfo.CurrentCulture);
                 if (value != null && !sourceProperty.PropertyType.IsInstanceOfType(value))
                     value = Convert.ChangeType(value, sourceProperty.PropertyType, CultureInfo.CurrentCulture);
                 sourceProperty.SetValue(source, value);

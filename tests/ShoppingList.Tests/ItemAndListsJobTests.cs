@@ -18,12 +18,16 @@ namespace ShoppingList.Tests
         }
 
         [Fact]
-        public void ItemPage_AmountTakesDigitsAndOnePointPriceIgnoresLettersBlankNameGetsTheDefault()
+        public void ItemPage_AmountTakesDigitsOnePointAndBackPriceIgnoresLettersBlankNameGetsTheDefault()
         {
-            var output = Phone.Run("tap add", "tap txb_Amount", "type txb_Amount 1a.2.3", "type txb_Price x1", "tap Add");
+            var output = Phone.Run("tap add", "tap txb_Amount", "type txb_Amount 1a.2.3", "key txb_Amount Back",
+                "type txb_Price x1", "key txb_Price Back", "tap Add");
             Assert.Contains($"txb_ItemName: [{Resources.NewItemName}]", Phone.Step(output, 2));
             Assert.Contains("txb_Amount: [12.3] (focused)", Phone.Step(output, 3));
-            Assert.Contains($" 4. {Resources.NewItemName}  (12.3x0)  0.00\ntotal\n9.95", Phone.LastStep(output));
+            Assert.Contains("txb_Amount: [12.] (focused)", Phone.Step(output, 4));
+            Assert.Contains("txb_Price: [1] (focused)", Phone.Step(output, 5));
+            // The emptied price box leaves the price as it was.
+            Assert.Contains($" 4. {Resources.NewItemName}  (12x0)  0.00\ntotal\n9.95", Phone.LastStep(output));
         }
 
         [Fact]

@@ -27,15 +27,19 @@ namespace ShoppingList.Tests
         }
 
         [Fact]
-        public void SavedFileThatCantBeRead_GivesTheWelcomeAndTheSampleLists()
+        public void SavedFileThatCantBeRead_GivesTheWelcomeAndTheSampleListsAndIsKeptAside()
         {
             var storage = Phone.NewStorage();
             Phone.RunWith(storage, "tap FirstListBox 1");
-            var saved = Directory.GetFiles(storage, "ShoppingList.xml", SearchOption.AllDirectories);
-            File.WriteAllText(Assert.Single(saved), "<MainViewModel><Lists>");
+            var saved = Assert.Single(Directory.GetFiles(storage, "ShoppingList.xml", SearchOption.AllDirectories));
+            File.WriteAllText(saved, File.ReadAllText(saved).Replace("<CurrentListIndex>0<", "<CurrentListIndex>5<"));
+            Assert.StartsWith("==================== MainPage\nHardware\n", Phone.RunWith(storage));
+
+            File.WriteAllText(saved, "<MainViewModel><Lists>");
             var output = Phone.RunWith(storage);
             Assert.StartsWith(Welcome, output);
             Assert.Contains(" 1. Milk  (5x1.39)  Meggle", output);
+            Assert.Equal("<MainViewModel><Lists>", File.ReadAllText(saved + ".bak"));
         }
 
         [Fact]

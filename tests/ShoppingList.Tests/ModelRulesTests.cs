@@ -48,7 +48,7 @@ namespace ShoppingList.Tests
         }
 
         [Fact]
-        public void CurrentList_IsCreatedWhenThereIsNoneAndIgnoresAListNotInLists()
+        public void CurrentList_IsCreatedWhenThereIsNoneIgnoresAListNotInListsAndOutlastsARemoval()
         {
             var model = new MainViewModel();
             var created = model.CurrentList;
@@ -66,6 +66,9 @@ namespace ShoppingList.Tests
             model.CurrentList = new ListViewModel("stranger");
             Assert.Equal(1, model.CurrentListIndex);
             Assert.True(second.Selected);
+
+            model.Lists.Remove(second);
+            Assert.Same(created, model.CurrentList);
         }
 
         [Fact]
@@ -86,7 +89,7 @@ namespace ShoppingList.Tests
             Assert.Equal("1.39", converter.Convert(1.386M, typeof(string), null, CultureInfo.InvariantCulture));
             Assert.Equal("0.00", converter.Convert(null, typeof(string), null, CultureInfo.InvariantCulture));
             Assert.Equal(2.5M, converter.ConvertBack("2.5", typeof(decimal), null, CultureInfo.InvariantCulture));
-            Assert.Throws<FormatException>(() => converter.ConvertBack("abc", typeof(decimal), null, CultureInfo.InvariantCulture));
+            Assert.Same(System.Windows.DependencyProperty.UnsetValue, converter.ConvertBack("abc", typeof(decimal), null, CultureInfo.InvariantCulture));
         }
     }
 }
