@@ -160,19 +160,19 @@ namespace ShoppingList
 
             // This assumes the new page content is a Grid holding a ListBox; First throws if there
             // is no ListBox in it.
-            var lb = (e.AddedItems[0] as PivotItem).Content as Grid;
-            var ov = lb.Children.First(c => c.GetType() == typeof(ListBox)) as ListBox;
-            if (ov != null)
+            var grid = (e.AddedItems[0] as PivotItem).Content as Grid;
+            var listBox = grid.Children.First(c => c.GetType() == typeof(ListBox)) as ListBox;
+            if (listBox != null)
             {
                 // The current item is selected again if it is on this page; otherwise the page's
                 // own selection, if any, becomes current.
-                if (ov.Items.Contains(App.ViewModel.CurrentList.CurrentItem))
+                if (listBox.Items.Contains(App.ViewModel.CurrentList.CurrentItem))
                 {
-                    ov.SelectedItem = App.ViewModel.CurrentList.CurrentItem;
+                    listBox.SelectedItem = App.ViewModel.CurrentList.CurrentItem;
                 }
                 else
                 {
-                    var current = ov.SelectedItem as ItemViewModel;
+                    var current = listBox.SelectedItem as ItemViewModel;
                     if (current != null)
                     {
                         App.ViewModel.CurrentList.CurrentItem = current;
