@@ -294,7 +294,7 @@ namespace ShoppingList
 			get
 			{
 				// Legend widths mirror CreateLineForItemInMail so headings sit over their columns.
-				return string.Format("  {0}    {1}  {2}  {3}", ("Amount").ToString().PadLeft(6, ' '), "Item Name".PadRight(MailPadding), "Price", "Total");
+				return string.Format("  {0}    {1}  {2}  {3}", "Amount".PadLeft(6, ' '), "Item Name".PadRight(MailPadding), "Price", "Total");
 			}
 		}
 		public enum MailContent
