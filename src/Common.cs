@@ -58,7 +58,7 @@ namespace ShoppingList
             }
             // Only the first button, Confirm, returns true; dismissing the box counts as not
             // confirmed.
-            return returned == 0 ? true : returned == 1 ? false : false;
+            return returned == 0;
         }
     }
 }
